@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             do
             {
-                var behaviours = objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+                var behaviours = ActiveComponents().OfType<MonoBehaviour>().ToList();
                 foreach (var behaviour in behaviours.Where(b => !b.started))
                 {
                     behaviour.started = true;
@@ -87,6 +87,11 @@ namespace UnityEngine
             while (coroutines.Count > 0 && !quit);
         }
 
+        internal static IEnumerable<Component> ActiveComponents()
+        {
+            return objects.Where(o => o.activeSelf).SelectMany(o => o.components);
+        }
+
         private static void Call(MonoBehaviour behaviour, string method)
         {
             behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
@@ -104,7 +109,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>()
         {
-            return Host.objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Host.ActiveComponents().OfType<T>().FirstOrDefault();
         }
     }
 

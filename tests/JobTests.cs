@@ -53,11 +53,11 @@ public class JobTests : IDisposable
         scene.Act("type " + text);
     }
 
-    private Scene StartAndEnter(string password)
+    private Scene StartAndEnter()
     {
         var scene = Start(withServer: true);
         Type(scene, "TextEmail", "R1001");
-        Type(scene, "TextPassword", password);
+        Type(scene, "TextPassword", "pass1001");
         return scene;
     }
 
@@ -241,7 +241,7 @@ public class JobTests : IDisposable
     [Fact]
     public void RetailerLogsInByReturnAndIsRefusedAWrongPassword()
     {
-        var scene = StartAndEnter("pass1001");
+        var scene = StartAndEnter();
         scene.Act("key Return");
         Assert.Equal(Static_FixedVariable.SceneName_GameSelection, SceneManager.loadedScene);
         Assert.Equal(1001, Static_RuntimeVariable.Retailer_Data.ID);
@@ -256,7 +256,7 @@ public class JobTests : IDisposable
     [Fact]
     public void LoginWithTheServerStoppedShowsReload()
     {
-        var scene = StartAndEnter("pass1001");
+        var scene = StartAndEnter();
         server.Close();
         scene.Act("click Login");
         Assert.Equal(("E101", "Reload"), (scene.ErrorBox.lblCode.text, scene.ErrorBox.lblButton.text));
@@ -265,7 +265,7 @@ public class JobTests : IDisposable
     [Fact]
     public void TestPrintIsRecordedForTheNextLogin()
     {
-        var scene = StartAndEnter("pass1001");
+        var scene = StartAndEnter();
         scene.Act("click Login");
         Assert.False(Static_RuntimeVariable.Retailer_Data.IsPrintTicket);
         scene.Act("click PrintSample");
