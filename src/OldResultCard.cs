@@ -75,8 +75,9 @@ public class OldResultCard : MonoBehaviour
         txtDrawTime.text = DrawTime;
         if (Multiply == "N" || string.IsNullOrEmpty(Multiply) || Multiply == "K" || !Static_RuntimeVariable.Retailer_Data.ShowJackpot)
         {
-            if( (Multiply == "N" && Static_RuntimeVariable.SelectedGameType == GameType.Card_16)|| Static_RuntimeVariable.SelectedGameType == GameType.Spin_to_Win)
+            if( jackpotImage != null && ((Multiply == "N" && gameType == GameType.Card_16)|| gameType == GameType.Spin_to_Win))
             {
+                jackpotImage.gameObject.SetActive(true);
                 jackpotImage.sprite = jackpotSprites[0];
             }
             else if (jackpotImage != null)

@@ -204,6 +204,12 @@ public class JobTests : IDisposable
         }
         Assert.Equal(104, Static_ResultList.ResultList_LCAB_104.Distinct().Count());
         Assert.Equal(("Spirit", Color.white), (card.ResultTextHorse.text, card.ResultText.color));
+        output.GetStringBuilder().Clear();
+        scene.Act("result Spin_to_Win,7,10:00,N");
+        Assert.Contains("JackpotImage.active = True" + Environment.NewLine + "JackpotImage.sprite = Jackpot0", output.ToString());
+        card.gameType = GameType.Card52;
+        card.ShowResult("KH", "10:00", "N");
+        Assert.Contains("JackpotImage.active = False", output.ToString());
         Static_RuntimeVariable.Retailer_Data.ShowJackpot = true;
         scene.Act("result Card52,KH,10:00,3X");
         Assert.Equal("ResultJackpot25", card.imgResult.sprite.name);
