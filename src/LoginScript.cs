@@ -75,8 +75,8 @@ public class LoginScript : MonoBehaviour
         {
             www.certificateHandler = new AcceptAllCertificatesSignedWithASpecificKeyPublicKey();
             www.timeout = Static_ServiceVariable.ServiceRequestTimeout;
-            www.uploadHandler = (UploadHandler)new UploadHandlerRaw(body);
-            www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+            www.uploadHandler = new UploadHandlerRaw(body);
+            www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader(Static_ServiceVariable.ServiceRequestContentHeader, Static_ServiceVariable.ServiceRequestContentType);
             yield return www.SendWebRequest();
 
@@ -220,8 +220,8 @@ public class LoginScript : MonoBehaviour
         {
             www.certificateHandler = new AcceptAllCertificatesSignedWithASpecificKeyPublicKey();
             www.timeout = Static_ServiceVariable.ServiceRequestTimeout;
-            www.uploadHandler = (UploadHandler)new UploadHandlerRaw(body);
-            www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+            www.uploadHandler = new UploadHandlerRaw(body);
+            www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader(Static_ServiceVariable.ServiceRequestContentHeader, Static_ServiceVariable.ServiceRequestContentType);
             yield return www.SendWebRequest();
 
@@ -266,8 +266,8 @@ public class LoginScript : MonoBehaviour
             www.certificateHandler = new AcceptAllCertificatesSignedWithASpecificKeyPublicKey();
             www.timeout = Static_ServiceVariable.ServiceRequestTimeout;
 
-            www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-            www.uploadHandler = (UploadHandler)new UploadHandlerRaw(body);
+            www.downloadHandler = new DownloadHandlerBuffer();
+            www.uploadHandler = new UploadHandlerRaw(body);
             www.SetRequestHeader(Static_ServiceVariable.ServiceRequestContentHeader, Static_ServiceVariable.ServiceRequestContentType);
             yield return www.SendWebRequest();
 
@@ -390,8 +390,8 @@ public class LoginScript : MonoBehaviour
         {
             www.certificateHandler = new AcceptAllCertificatesSignedWithASpecificKeyPublicKey();
             www.timeout = Static_ServiceVariable.ServiceRequestTimeout;
-            www.uploadHandler = (UploadHandler)new UploadHandlerRaw(body);
-            www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+            www.uploadHandler = new UploadHandlerRaw(body);
+            www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader(Static_ServiceVariable.ServiceRequestContentHeader, Static_ServiceVariable.ServiceRequestContentType);
             yield return www.SendWebRequest();
 

@@ -58,8 +58,8 @@ public class MigrationWindow : MonoBehaviour
         {
             www.certificateHandler = new AcceptAllCertificatesSignedWithASpecificKeyPublicKey();                       
             www.timeout = Static_ServiceVariable.ServiceRequestTimeout;
-            www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-            www.uploadHandler = (UploadHandler)new UploadHandlerRaw(body);
+            www.downloadHandler = new DownloadHandlerBuffer();
+            www.uploadHandler = new UploadHandlerRaw(body);
             www.SetRequestHeader(Static_ServiceVariable.ServiceRequestContentHeader, Static_ServiceVariable.ServiceRequestContentType);
             yield return www.SendWebRequest();
         }

@@ -45,7 +45,7 @@ public class OldResultCard : MonoBehaviour
     // Use this for initialization
     public void Start()
     {
-        var img = gameObject.GetComponent<UnityEngine.UI.Image>();
+        var img = gameObject.GetComponent<Image>();
         if (img != null)
             img.enabled = ShowBackground;
 
@@ -185,9 +185,9 @@ public class OldResultCard : MonoBehaviour
 
             case GameType.Triple_Chance:
             case GameType.TripleTwist:
-                ResultText.text = (_Result).ToString();
-                ResultText2.text = (_Result.Substring(_Result.Length - 2)).ToString();
-                ResultText3.text = (_Result.Substring(_Result.Length - 1)).ToString();
+                ResultText.text = _Result;
+                ResultText2.text = _Result.Substring(_Result.Length - 2);
+                ResultText3.text = _Result.Substring(_Result.Length - 1);
                 if (Multiply == "N" || string.IsNullOrEmpty(Multiply) || !Static_RuntimeVariable.Retailer_Data.ShowJackpot)
                 {
                     txtMultiply.text = "";
@@ -281,9 +281,9 @@ public class OldResultCard : MonoBehaviour
 
             case GameType.CrownAnchor:
                 var _itemsSplit = _Result.Split('-');
-                imgResult.sprite = resultImages[(Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[0]))];
-                imgResult1.sprite = resultImages[(Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[1]))];
-                imgResult2.sprite = resultImages[(Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[2]))];
+                imgResult.sprite = resultImages[Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[0])];
+                imgResult1.sprite = resultImages[Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[1])];
+                imgResult2.sprite = resultImages[Static_Function.GetImageIndexByName_CrownAnchor(_itemsSplit[2])];
                 break;
 
             case GameType.Rashi:
